@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+public class ProxyManager
+{
+    private static ProxyManager mInstance = null;
+
+    public static ProxyManager Instance
+    {
+        get
+        {
+            if (mInstance == null)
+            {
+                mInstance = new ProxyManager();
+            }
+            return mInstance;
+        }
+    }
+    public delegate void Asyncdelegate(WebProxy objName,string url,string para,OnResponseDelegate callback);
+    public delegate void AsyncDownloaddelegate(WebProxy objName, string url, OnDownloadDelegate callback);
+
+    void CallbackMethod(IAsyncResult ar)
+    {
+        Asyncdelegate dlgt = ar.AsyncState as Asyncdelegate;
+        if (dlgt != null)
+        {
+            dlgt.EndInvoke(ar);
+            return;
+        }
+        AsyncDownloaddelegate downloadDlgt = ar.AsyncState as AsyncDownloaddelegate;
+        if (downloadDlgt != null)
+        {
+            downloadDlgt.EndInvoke(ar);
+        }
+    }
+
+    public delegate void OnResponseDelegate(string responseText,string responseError);
+    public delegate void OnDownloadDelegate(byte[] downloadByte, string responseError);
+
+    public virtual void DoRequest(string url, string para, OnResponseDelegate callback)
+    {
+        WebProxy objName = new WebProxy(AppConfig.ProxyAddress);
+        Asyncdelegate dlgt = new Asyncdelegate(Commit);
+        IAsyncResult ar = dlgt.BeginInvoke(objName, url, para, callback, new AsyncCallback(CallbackMethod), dlgt);
+    }
+
+    public virtual void Commit(WebProxy objName = null,string url = "",string para = "", OnResponseDelegate callback = null)
+    {
+        int ErrorCode = (int)HttpStatusCode.OK;
+        string ErrorText = string.Empty;
+        string responseText = string.Empty;
+
+        try
+        {
+            HttpWebRequest httpRequest = (HttpWebRequest)HttpWebRequest.Create(url);
+            httpRequest.Method = "POST";
+            httpRequest.Timeout = 30000;
+            httpRequest.ContentType = "application/x-www-form-urlencoded";
+            httpRequest.ServicePoint.Expect100Continue = false;
+            if(objName != null)
+            httpRequest.Proxy = objName;
+            
+            byte[] bs = Encoding.UTF8.GetBytes("&m=" + para);
+            httpRequest.ContentLength = bs.Length;
+            Stream reqStream = httpRequest.GetRequestStream();
+            reqStream.Write(bs, 0, bs.Length);
+            reqStream.Close();
+
+            WebResponse httpResponse = httpRequest.GetResponse();
+            reqStream = httpResponse.GetResponseStream();
+            StreamReader sr = new StreamReader(reqStream);
+            string text = sr.ReadToEnd();
+            responseText = text;
+            ErrorCode = (int)(httpResponse as HttpWebResponse).StatusCode;
+
+            sr.Close();
+            reqStream.Close();
+            httpResponse.Close();
+        }
+        catch (WebException we)
+        {
+            ErrorCode = (int)we.Status;
+            Debug.Log("Request Exception:" + we.ToString());
+            if (callback != null)
+            {
+                string responseError = we.Status.ToString();
+                callback(responseText, responseError);
+            }
+            return;
+        }
+
+        if (callback != null)
+        {
+            string responseError = null;
+            if (ErrorCode != (int)HttpStatusCode.OK)
+            {
+                responseError = ((HttpStatusCode)ErrorCode).ToString();
+            }
+            callback(responseText, responseError);
+        }
+    }
+
+
+    public virtual void DoDownload(string url, OnDownloadDelegate callback)
+    {
+        WebProxy objName = new WebProxy(AppConfig.ProxyAddress);
+        AsyncDownloaddelegate dlgt = new AsyncDownloaddelegate(Download);
+        IAsyncResult ar = dlgt.BeginInvoke(objName, url, callback, new AsyncCallback(CallbackMethod), dlgt);
+    }
+
+    public virtual void Download(WebProxy objName = null, string url = "", OnDownloadDelegate callback = null)
+    {
+        int ErrorCode = (int)HttpStatusCode.OK;
+        string ErrorText = string.Empty;
+        byte[] downloadByte = new byte[0];
+
+        try
+        {
+            HttpWebRequest httpRequest = (HttpWebRequest)HttpWebRequest.Create(url);
+            httpRequest.Method = "GET";
+            if (objName != null)
+                httpRequest.Proxy = objName;
+
+            WebResponse httpResponse = (httpRequest.GetResponse() as HttpWebResponse);
+
+            Stream reqStream = httpResponse.GetResponseStream();
+            long contentLength = httpResponse.ContentLength;
+            Debug.Log("length = " + contentLength);
+            MemoryStream received = new MemoryStream();
+            byte[] tmpArray = new byte[4096];
+            int length = 0;
+            long readSize = 0;
+            do
+            {
+                int needsize = tmpArray.Length;
+                if (contentLength >= 0 && (readSize + needsize) >= contentLength)
+                {
+                    needsize = (int)(contentLength - readSize);
+                }
+                length = needsize > 0 ? reqStream.Read(tmpArray, 0, needsize) : 0;
+                received.Write(tmpArray, 0, length);
+                readSize += length;
+            } while (length > 0);
+            downloadByte = received.ToArray();
+
+            Debug.Log("readSize = " + readSize);
+            ErrorCode = (int)(httpResponse as HttpWebResponse).StatusCode;
+
+            reqStream.Close();
+            httpResponse.Close();
+        }
+        catch (Exception we)
+        {
+            Debug.Log("Download Exception:" + we.ToString());
+        }
+
+        if (callback != null)
+        {
+            string responseError = null;
+            if (ErrorCode != (int)HttpStatusCode.OK)
+            {
+                responseError = ((HttpStatusCode)ErrorCode).ToString();
+            }
+            callback(downloadByte, responseError);
+        }
+    }
+}
