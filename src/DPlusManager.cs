@@ -8,7 +8,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;
-using UnityEngine.UI;
 using PriveTec;
 using LuaFramework;
 
@@ -63,7 +62,7 @@ public class DPlusManager : MonoBehaviour
     private string DPLUS_ID = "YOUR_DPLUS_ID";
 
     //DPlus key
-    private string DPLUS_KEY = "YOUR_DPLUS_KEY";
+    private string DPLUS_KEY = "YOUR_DPK";
 
     void Awake()
     {
@@ -720,12 +719,12 @@ public class DPlusManager : MonoBehaviour
         {
             //生成 requestHttpUrl
             string dn = DataDecode.EncryptDNS(host, DPLUS_KEY);
-            string requestHttpUrl = "http://119.29.29.29/d?dn=" + dn + "&id=" + DPLUS_ID;
+            string requestHttpUrl = "http://" + AppConfig.DPlusServer + "/d?dn=" + dn + "&id=" + DPLUS_ID;
             return requestHttpUrl;
         }
         else
         {
-            string requestHttpUrl = "http://119.29.29.29/d?dn=" + host;
+            string requestHttpUrl = "http://" + AppConfig.DPlusServer + "/d?dn=" + host;
             return requestHttpUrl;
         }
     }

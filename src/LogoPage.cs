@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using ICSharpCode.SharpZipLib.Zip;
-using LuaInterface;
 using PriveTec;
 using LuaFramework;
 using UnityEngine.SceneManagement;

@@ -156,6 +156,8 @@ public class ProxyManager
         }
         catch (Exception we)
         {
+            WebException wex = we as WebException;
+            ErrorCode = (wex != null && wex.Response != null) ? (int)(wex.Response as HttpWebResponse).StatusCode : (int)HttpStatusCode.ServiceUnavailable;
             Debug.Log("Download Exception:" + we.ToString());
         }
 

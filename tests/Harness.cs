@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using LuaFramework;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A new player for each test: the engine reset, AppConfig at its defaults, folders of its own, the
+/// screen captured, and the stand-in servers in-process on a loopback port that is also the proxy.
+/// </summary>
+public sealed class Harness : IDisposable
+{
+    static readonly Dictionary<FieldInfo, object> defaults = new Dictionary<FieldInfo, object>();
+    readonly StringBuilder screen = new StringBuilder();
+    readonly TextWriter console = Console.Out;
+    readonly List<TcpListener> silent = new List<TcpListener>();
+    public readonly string Dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    public readonly StandInServers Servers;
+    public readonly int Port;
+
+    static Harness()
+    {
+        foreach (FieldInfo f in typeof(AppConfig).GetFields(BindingFlags.Public | BindingFlags.Static)) defaults[f] = f.GetValue(null);
+    }
+
+    public Harness([System.Runtime.CompilerServices.CallerFilePath] string source = "")
+    {
+        foreach (KeyValuePair<FieldInfo, object> d in defaults) d.Key.SetValue(null, d.Value);
+        PlayerLoop.Reset();
+        Time.timeScale = 1f;
+        LogoPage.FirstEnter = true;
+        Thirdparty.ResetData();
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Application.persistentDataPath = Path.Combine(Dir, "persistent");
+        Application.streamingAssetsPath = Path.Combine(Dir, "streaming");
+        Directory.CreateDirectory(Application.streamingAssetsPath);
+        Console.SetOut(TextWriter.Synchronized(new StringWriter(screen)));
+
+        Copy(Path.Combine(Path.GetDirectoryName(source), "..", "stubs", "Servers", "data"), DataDir);
+        Servers = new StandInServers(DataDir, new[] { 0 });
+        Port = Servers.Ports[0];
+        AppConfig.DPlusServer = "127.0.0.1:" + Port;
+        AppConfig.GatePort = Port;
+        AppConfig.ProxyAddress = "http://127.0.0.1:" + Port;
+        // As the README runs the player: the report's named services and the CDN's port 80 are
+        // reached through the stand-in as the proxy.
+        Environment.SetEnvironmentVariable("http_proxy", AppConfig.ProxyAddress);
+        WebRequest.DefaultWebProxy = new WebProxy(AppConfig.ProxyAddress);
+        Player.RegisterScenes();
+    }
+
+    public string DataDir { get { return Path.Combine(Dir, "data"); } }
+    public string Screen { get { return screen.ToString(); } }
+
+    static void Copy(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+        foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+    }
+
+    /// <summary>A port that takes connections and never answers.</summary>
+    public int SilentPort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        silent.Add(listener);
+        return ((IPEndPoint)listener.LocalEndpoint).Port;
+    }
+
+    public void Load(string scene)
+    {
+        SceneManager.LoadScene(scene);
+        PlayerLoop.RunFrame();
+    }
+
+    /// <summary>Runs frames until the condition holds, for at most that many real seconds.</summary>
+    public bool RunUntil(Func<bool> condition, double seconds = 30)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!condition())
+        {
+            if (DateTime.UtcNow > end) return false;
+            PlayerLoop.RunFrame();
+            Thread.Sleep(5);
+        }
+        return true;
+    }
+
+    public bool WaitFor(string text, double seconds = 30)
+    {
+        return RunUntil(() => Screen.Contains(text), seconds);
+    }
+
+    public void Dispose()
+    {
+        ThreadManager.AbordThread();
+        PlayerLoop.Reset();
+        Servers.Dispose();
+        foreach (TcpListener l in silent) l.Stop();
+        Console.SetOut(console);
+        Environment.SetEnvironmentVariable("http_proxy", null);
+        WebRequest.DefaultWebProxy = null;
+        try { Directory.Delete(Dir, true); } catch (IOException) { }
+    }
+}
