@@ -68,12 +68,33 @@ public sealed class Harness : IDisposable
         foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
     }
 
-    /// <summary>A port that takes connections and never answers.</summary>
-    public int SilentPort()
+    /// <summary>A port that passes its first connections on to the stand-in servers, then never answers.</summary>
+    public int SilentPort(int answered = 0)
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         silent.Add(listener);
+        new Thread(() =>
+        {
+            List<TcpClient> held = new List<TcpClient>();
+            try
+            {
+                for (int n = 0; ; n++)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    held.Add(client);
+                    if (n >= answered) continue;
+                    TcpClient server = new TcpClient("127.0.0.1", Port);
+                    client.GetStream().CopyToAsync(server.GetStream());
+                    server.GetStream().CopyTo(client.GetStream());
+                    client.Close();
+                }
+            }
+            catch (Exception)
+            {
+                // The test is over.
+            }
+        }) { IsBackground = true }.Start();
         return ((IPEndPoint)listener.LocalEndpoint).Port;
     }
 

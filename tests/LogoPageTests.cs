@@ -23,4 +23,109 @@ public class LogoPageTests
             }
         }
     }
+
+    static void EditServerInfo(Harness h, string from, string to)
+    {
+        string file = Path.Combine(h.DataDir, "serverinfo.json");
+        File.WriteAllText(file, File.ReadAllText(file).Replace(from, to));
+    }
+
+    [Fact]
+    public void VersionOutcomes()
+    {
+        // Maintenance: the message, and its button restarts through LoadingScene back to GameScene.
+        using (Harness h = new Harness())
+        {
+            EditServerInfo(h, "\"Status\": 1", "\"Status\": 4");
+            h.Load("GameScene");
+            Assert.True(h.WaitFor("TXT_Message: 服务器维护中，请稍后再试"), h.Screen);
+            LogoPage first = LogoPage.Instance;
+            Assert.True(Player.Click("LogoPage/Panel/MessageBox/BTN_Confirm"));
+            Assert.True(h.RunUntil(() => GameObject.Find("RestartGame") != null));
+            Assert.True(h.RunUntil(() => LogoPage.Instance != null && LogoPage.Instance != first));
+            Assert.True(first == null);
+        }
+        // Out of range: the package update, whose button opens the link.
+        using (Harness h = new Harness())
+        {
+            AppConfig.MajorVersion = 2;
+            h.Load("GameScene");
+            Assert.True(h.WaitFor("TXT_Message: 请下载新版本"), h.Screen);
+            Assert.Contains("Label: 下载", h.Screen);
+            Assert.True(Player.Click("LogoPage/Panel/MessageBox/BTN_Confirm"));
+            Assert.Contains("[OpenURL] http://127.0.0.1/package/game.apk", h.Screen);
+        }
+        // Optional update: the query; confirm opens the link, cancel goes on.
+        using (Harness h = new Harness())
+        {
+            EditServerInfo(h, "1.0:1.0:0.9", "1.0:1.1:0.9");
+            EditServerInfo(h, "\"hintSwitch\": 0", "\"hintSwitch\": 1");
+            h.Load("GameScene");
+            Assert.True(h.WaitFor("TXT_Message: 有新版本，是否更新？"), h.Screen);
+            Assert.True(Player.Click("LogoPage/Panel/QueryBox/BTN_Confirm"));
+            Assert.Contains("[OpenURL] http://127.0.0.1/package/game.apk", h.Screen);
+            Assert.False(h.RunUntil(() => AppConfig.WebUrl_Domain != string.Empty, 1));
+            Assert.False(Player.Click("LogoPage/Panel/QueryBox/BTN_Cancel"));
+        }
+        using (Harness h = new Harness())
+        {
+            EditServerInfo(h, "1.0:1.0:0.9", "1.0:1.1:0.9");
+            EditServerInfo(h, "\"hintSwitch\": 0", "\"hintSwitch\": 1");
+            h.Load("GameScene");
+            Assert.True(h.WaitFor("TXT_Message: 有新版本，是否更新？"), h.Screen);
+            Assert.True(Player.Click("LogoPage/Panel/QueryBox/BTN_Cancel"));
+            Assert.True(h.RunUntil(() => ManagerOn() != null), h.Screen);
+        }
+    }
+
+    [Fact]
+    public void UnreachableGateRetriesThenGoesThroughTheProxy()
+    {
+        using (Harness h = new Harness())
+        {
+            // The gate answers the HTTP DNS probe, then goes silent; the proxy reaches it by name.
+            AppConfig.GatePort = h.SilentPort(1);
+            System.Environment.SetEnvironmentVariable("http_proxy", null);
+            Time.timeScale = 10f;
+            h.Load("GameScene");
+            Assert.True(h.WaitFor("正在获取中心服务器信息(第10次尝试)..."), h.Screen);
+            Assert.True(h.WaitFor("正在以代理模式获取中心服务器信息..."), h.Screen);
+            Time.timeScale = 1f;
+            Assert.True(h.RunUntil(() => ManagerOn() != null), h.Screen);
+            Assert.True(AppConfig.OpenProxy);
+            Assert.Equal("http://cdn.game.example/res", AppConfig.WebUrl);
+        }
+    }
+
+    [Fact]
+    public void HttpDnsFailureShowsE1AndItsButtons()
+    {
+        using (Harness h = new Harness())
+        {
+            File.WriteAllText(Path.Combine(h.DataDir, "hosts.txt"), "cdn.game.example 127.0.0.1\n");
+            h.Load("GameScene");
+            Assert.True(h.WaitFor("TXT_Message: 中心服务器连接失败(E1)"), h.Screen);
+            Assert.Equal(3, h.Screen.Split(new[] { "D+ ----- gate.game.example ---- Fail" }, System.StringSplitOptions.None).Length - 1);
+            Assert.True(Player.Click("LogoPage/Panel/MessageBox/BTN_Upload"));
+            Assert.Contains("[InAppBrowser] http://support.game.example/wx/upload_question.html", h.Screen);
+            // The retry goes through the proxy, which the failure switched on.
+            Assert.True(Player.Click("LogoPage/Panel/MessageBox/BTN_Confirm"));
+            Assert.True(h.RunUntil(() => ManagerOn() != null), h.Screen);
+        }
+    }
+
+    [Fact]
+    public void NetworkChangeShowsE4AndRestarts()
+    {
+        using (Harness h = new Harness())
+        {
+            h.Load("GameScene");
+            PlayerLoop.RunFrame();
+            Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+            Assert.True(h.WaitFor("TXT_Message: 网络错误(E4)"), h.Screen);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Assert.True(Player.Click("LogoPage/Panel/MessageBox/BTN_Confirm"));
+            Assert.True(h.RunUntil(() => GameObject.Find("RestartGame") != null));
+        }
+    }
 }
