@@ -92,10 +92,16 @@ public sealed class Harness : IDisposable
             }
             catch (Exception)
             {
-                // The test is over.
+                // CloseSilent: the held connections go too.
+                foreach (TcpClient client in held) client.Close();
             }
         }) { IsBackground = true }.Start();
         return ((IPEndPoint)listener.LocalEndpoint).Port;
+    }
+
+    public void CloseSilent()
+    {
+        foreach (TcpListener l in silent) l.Stop();
     }
 
     public void Load(string scene)
@@ -127,7 +133,7 @@ public sealed class Harness : IDisposable
         ThreadManager.AbordThread();
         PlayerLoop.Reset();
         Servers.Dispose();
-        foreach (TcpListener l in silent) l.Stop();
+        CloseSilent();
         Console.SetOut(console);
         Environment.SetEnvironmentVariable("http_proxy", null);
         WebRequest.DefaultWebProxy = null;

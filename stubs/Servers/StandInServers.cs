@@ -90,7 +90,7 @@ public sealed class StandInServers : IDisposable
                 {
                     answer = Route(request[0], target, Encoding.UTF8.GetString(body), remote);
                 }
-                catch (FileNotFoundException)
+                catch (IOException)
                 {
                     code = 404;
                     answer = Encoding.UTF8.GetBytes("Not Found");
