@@ -315,7 +315,7 @@ public class LogoPage : View
         _message.text = "正在获取中心服务器信息...";
         if(!DPlusManager.Instance.IsIPAddress(AppConfig.GateHost) && !AppConfig.OpenProxy)
         {
-            StartCoroutine(GetGateHost());
+            StartCoroutine("GetGateHost");
         }
         else
         {
@@ -736,7 +736,7 @@ public class LogoPage : View
     {
         if (_isWaitingGateHost)
         {
-			StopCoroutine(GetGateHost());
+			StopCoroutine("GetGateHost");
 			DPlusManager.Instance.ClearAllCache();
             ShowMessageBox("中心服务器连接失败(E1)", "重试", ValiateGateHost, true);
             AppConfig.OpenProxy = true;

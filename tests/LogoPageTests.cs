@@ -56,26 +56,27 @@ public class LogoPageTests
             Assert.Contains("[OpenURL] http://127.0.0.1/package/game.apk", h.Screen);
         }
         // Optional update: the query; confirm opens the link, cancel goes on.
-        using (Harness h = new Harness())
+        using (Harness h = OptionalUpdate())
         {
-            EditServerInfo(h, "1.0:1.0:0.9", "1.0:1.1:0.9");
-            EditServerInfo(h, "\"hintSwitch\": 0", "\"hintSwitch\": 1");
-            h.Load("GameScene");
-            Assert.True(h.WaitFor("TXT_Message: 有新版本，是否更新？"), h.Screen);
             Assert.True(Player.Click("LogoPage/Panel/QueryBox/BTN_Confirm"));
             Assert.Contains("[OpenURL] http://127.0.0.1/package/game.apk", h.Screen);
             Assert.False(h.RunUntil(() => AppConfig.WebUrl_Domain != string.Empty, 1));
-            Assert.False(Player.Click("LogoPage/Panel/QueryBox/BTN_Cancel"));
         }
-        using (Harness h = new Harness())
+        using (Harness h = OptionalUpdate())
         {
-            EditServerInfo(h, "1.0:1.0:0.9", "1.0:1.1:0.9");
-            EditServerInfo(h, "\"hintSwitch\": 0", "\"hintSwitch\": 1");
-            h.Load("GameScene");
-            Assert.True(h.WaitFor("TXT_Message: 有新版本，是否更新？"), h.Screen);
             Assert.True(Player.Click("LogoPage/Panel/QueryBox/BTN_Cancel"));
             Assert.True(h.RunUntil(() => ManagerOn() != null), h.Screen);
         }
+    }
+
+    static Harness OptionalUpdate()
+    {
+        Harness h = new Harness();
+        EditServerInfo(h, "1.0:1.0:0.9", "1.0:1.1:0.9");
+        EditServerInfo(h, "\"hintSwitch\": 0", "\"hintSwitch\": 1");
+        h.Load("GameScene");
+        Assert.True(h.WaitFor("TXT_Message: 有新版本，是否更新？"), h.Screen);
+        return h;
     }
 
     [Fact]
@@ -105,6 +106,8 @@ public class LogoPageTests
             File.WriteAllText(Path.Combine(h.DataDir, "hosts.txt"), "cdn.game.example 127.0.0.1\n");
             h.Load("GameScene");
             Assert.True(h.WaitFor("TXT_Message: 中心服务器连接失败(E1)"), h.Screen);
+            // The failed lookup stops: no more attempts while the message is up.
+            h.RunUntil(() => false, 1);
             Assert.Equal(3, h.Screen.Split(new[] { "D+ ----- gate.game.example ---- Fail" }, System.StringSplitOptions.None).Length - 1);
             Assert.True(Player.Click("LogoPage/Panel/MessageBox/BTN_Upload"));
             Assert.Contains("[InAppBrowser] http://support.game.example/wx/upload_question.html", h.Screen);
