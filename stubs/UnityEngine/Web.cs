@@ -1,5 +1,6 @@
 // Stand-in for Unity's WWW and WWWForm (not the engine): a real HTTP/1.1 request on a background
-// thread, through the proxy that the http_proxy variable names, as a device's network stack would.
+// thread, through the proxy that the http_proxy variable names (but for the hosts in no_proxy), as a
+// device's network stack would.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,6 +40,8 @@ namespace UnityEngine
             {
                 Uri uri = new Uri(url);
                 string proxy = Environment.GetEnvironmentVariable("http_proxy") ?? Environment.GetEnvironmentVariable("HTTP_PROXY");
+                string noProxy = Environment.GetEnvironmentVariable("no_proxy") ?? string.Empty;
+                if (Array.IndexOf(noProxy.Split(','), uri.Host) >= 0) proxy = null;
                 Uri via = string.IsNullOrEmpty(proxy) ? uri : new Uri(proxy.Contains("://") ? proxy : "http://" + proxy);
                 string host = headers.ContainsKey("Host") ? headers["Host"] : uri.Authority;
                 headers.Remove("Host");
