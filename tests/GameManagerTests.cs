@@ -90,6 +90,7 @@ public class GameManagerTests
             Assert.True(Player.Click("LogoPage/Panel/MessageBox/BTN_Confirm"));
             Assert.False(box.activeSelf);
             Assert.True(h.RunUntil(() => box.activeSelf), h.Screen);
+            Assert.Equal("获取更新信息超时", box.transform.FindChild("TXT_Message").GetComponent<UILabel>().text);
         }
         using (Harness h = new Harness())
         {

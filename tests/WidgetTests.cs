@@ -50,6 +50,8 @@ public class WidgetTests
             Assert.Equal(0.1f, uvs[2].x, 4);
             Assert.Equal(0.8f, uvs[2].y, 4);
             Assert.Equal(new Color32(128, 64, 64, 128), cols[0]);
+            sprite.OnFill(verts, uvs, cols);
+            Assert.Equal(36, postFillStart);
 
             QualitySettings.activeColorSpace = ColorSpace.Linear;
             sprite.centerType = UISprite.AdvancedType.Invisible;
