@@ -98,7 +98,7 @@ public class DPlusManagerTests
             DPlusManager dplus = Start();
             dplus.CheckNetworkInfo();
             string netlog = Path.Combine(h.DataDir, "netlog.txt");
-            Assert.True(h.RunUntil(() => File.Exists(netlog), 60), h.Screen);
+            Assert.True(h.WaitFor("WWW ---- ok", 60), h.Screen);
             string report = File.ReadAllText(netlog);
             Assert.Contains("ip=127.0.0.1 supporter=loopback", report);
             Assert.Contains("ping1=", report);
