@@ -45,6 +45,7 @@ public class GameManagerTests
     static void StartManager(Harness h, string webUrl)
     {
         Environment.SetEnvironmentVariable("http_proxy", null);
+        System.Net.WebRequest.DefaultWebProxy = null;
         AppConfig.GateHost = "127.0.0.1";
         AppConfig.GatePort = h.SilentPort();
         h.Load("GameScene");

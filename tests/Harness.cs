@@ -54,8 +54,17 @@ public sealed class Harness : IDisposable
         // As the README runs the player: the report's named services and the CDN's port 80 are
         // reached through the stand-in as the proxy.
         Environment.SetEnvironmentVariable("http_proxy", AppConfig.ProxyAddress);
-        WebRequest.DefaultWebProxy = new WebProxy(AppConfig.ProxyAddress);
+        WebRequest.DefaultWebProxy = new SystemProxy { Address = new Uri(AppConfig.ProxyAddress) };
         Player.RegisterScenes();
+    }
+
+    /// <summary>The device's proxy for every host: Mono's WebProxy never proxies loopback ones.</summary>
+    sealed class SystemProxy : IWebProxy
+    {
+        public Uri Address;
+        public ICredentials Credentials { get; set; }
+        public Uri GetProxy(Uri destination) { return Address; }
+        public bool IsBypassed(Uri host) { return false; }
     }
 
     public string DataDir { get { return Path.Combine(Dir, "data"); } }
