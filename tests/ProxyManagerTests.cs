@@ -36,7 +36,7 @@ public class ProxyManagerTests
             Assert.Equal("NotFound", error);
 
             AppConfig.ProxyAddress = "http://127.0.0.1:" + h.SilentPort();
-            h.Dispose();
+            h.CloseSilent();
             ManualResetEvent done = new ManualResetEvent(false);
             ProxyManager.Instance.DoRequest("http://gate.game.example/FoodGame/ServerInfo", "", (t, e) => { error = e; done.Set(); });
             Assert.True(done.WaitOne(30000));

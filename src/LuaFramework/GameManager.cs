@@ -126,14 +126,17 @@ namespace LuaFramework
                 yield return null;
             }
 
-            string error = www != null ? www.error : mProxyError;
-            if (error != null)
+            if (www != null)
             {
-                facade.SendMessageCommand("ErrorMessage", error);
+                OnProxyDownloadDone(www.bytes, www.error);
+            }
+            if (mProxyError != null)
+            {
+                facade.SendMessageCommand("ErrorMessage", mProxyError);
                 yield break;
             }
 
-            string listText = www != null ? www.text : Encoding.UTF8.GetString(mProxyBytes);
+            string listText = Encoding.UTF8.GetString(mProxyBytes);
             List<string[]> updates = new List<string[]>();
             long totalSize = 0;
             foreach (string[] file in ParseFileList(listText))
@@ -146,8 +149,7 @@ namespace LuaFramework
 
             if (updates.Count == 0)
             {
-                File.WriteAllText(DataPath + "files.txt", listText);
-                OnResourceInited();
+                OnUpdateDone(listText);
                 yield break;
             }
 
@@ -186,11 +188,13 @@ namespace LuaFramework
                     facade.SendMessageCommand("FileUpdated", progress);
                 });
             }
-            PostToMainThread(() =>
-            {
-                File.WriteAllText(DataPath + "files.txt", listText);
-                OnResourceInited();
-            });
+            PostToMainThread(() => OnUpdateDone(listText));
+        }
+
+        private void OnUpdateDone(string listText)
+        {
+            File.WriteAllText(DataPath + "files.txt", listText);
+            OnResourceInited();
         }
 
         public void OnProxyDownloadDone(byte[] downloadByte, string responseError)

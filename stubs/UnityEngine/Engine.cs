@@ -1,6 +1,6 @@
 // Stand-in for the rest of the Unity engine that the project calls (not the engine): logging,
-// the application's folders, PlayerPrefs, JsonUtility, scenes, the device (Android calls, screen,
-// network) and the maths types.
+// the application's folders, PlayerPrefs, JsonUtility, scenes and the device (Android calls,
+// screen, network).
 using System;
 using System.Collections.Generic;
 using System.IO;

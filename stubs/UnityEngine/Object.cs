@@ -177,15 +177,9 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public Transform Find(string path) { return FindChild(path); }
     }
 
-    public class Behaviour : Component
-    {
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal bool awoken;
         internal bool started;

@@ -20,12 +20,10 @@ namespace UnityEngine
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             Dictionary<string, string> sent = headers == null ? new Dictionary<string, string>() : new Dictionary<string, string>(headers);
-            new Thread(() => Run(postData, sent)) { IsBackground = true }.Start();
+            new Thread(() => Run(url, postData, sent)) { IsBackground = true }.Start();
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return done; } }
         public byte[] bytes { get; private set; }
         public string text { get { return bytes == null ? string.Empty : Encoding.UTF8.GetString(bytes); } }
@@ -34,7 +32,7 @@ namespace UnityEngine
         /// <summary>The response's headers with its status line under "STATUS"; null when none came.</summary>
         public Dictionary<string, string> responseHeaders { get; private set; }
 
-        void Run(byte[] postData, Dictionary<string, string> headers)
+        void Run(string url, byte[] postData, Dictionary<string, string> headers)
         {
             try
             {
@@ -78,9 +76,18 @@ namespace UnityEngine
 
         void Parse(byte[] response)
         {
-            string all = Encoding.UTF8.GetString(response);
-            int end = all.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-            string[] lines = (end < 0 ? all : all.Substring(0, end)).Split(new[] { "\r\n" }, StringSplitOptions.None);
+            // The head ends at the first blank line; without one, all of it is head.
+            int end = response.Length, bodyStart = response.Length;
+            for (int i = 0; i + 3 < response.Length; i++)
+            {
+                if (response[i] == '\r' && response[i + 1] == '\n' && response[i + 2] == '\r' && response[i + 3] == '\n')
+                {
+                    end = i;
+                    bodyStart = i + 4;
+                    break;
+                }
+            }
+            string[] lines = Encoding.UTF8.GetString(response, 0, end).Split(new[] { "\r\n" }, StringSplitOptions.None);
             Dictionary<string, string> result = new Dictionary<string, string>();
             for (int i = 1; i < lines.Length; i++)
             {
@@ -89,7 +96,6 @@ namespace UnityEngine
             }
             if (lines[0].StartsWith("HTTP/", StringComparison.Ordinal)) result["STATUS"] = lines[0];
             responseHeaders = result;
-            int bodyStart = end < 0 ? response.Length : Encoding.UTF8.GetByteCount(all.Substring(0, end + 4));
             bytes = new byte[response.Length - bodyStart];
             Array.Copy(response, bodyStart, bytes, 0, bytes.Length);
 
