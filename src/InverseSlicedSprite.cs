@@ -105,8 +105,8 @@ public class InverseSlicedSprite : UISprite
 		else
 		{
 			//customized inverse sliced sprite, the height should vary according to the height parameter
-			mTempPos[1].y = mTempPos[0].y + (this.height / 2 - (mSprite.height / 2 - padding.w));
-			mTempPos[2].y = mTempPos[3].y - (this.height / 2 - (mSprite.height / 2 - padding.y));
+			mTempPos[1].y = mTempPos[0].y + (this.height / 2 - (mSprite.height / 2 - padding.y));
+			mTempPos[2].y = mTempPos[3].y - (this.height / 2 - (mSprite.height / 2 - padding.w));
 
 			mTempUVs[0].y = mOuterUV.yMin;
 			mTempUVs[1].y = mInnerUV.yMin;

@@ -63,6 +63,13 @@ public class WidgetTests
             Assert.Equal(0.3f, uvs[0].x, 4);
             Assert.Equal(1f, uvs[0].y, 4);
             Assert.Equal(new Color32(55, 13, 13, 128), cols[0]);
+
+            // Unequal top and bottom borders: each strip is sized from its own border.
+            sprite.mFlip = UISprite.Flip.Nothing;
+            sprite.atlas.spriteList[0].borderBottom = 6;
+            verts = Fill(sprite, out uvs, out cols);
+            Assert.Equal(new Vector3(-30, -9), verts[1]);
+            Assert.Equal(new Vector3(-30, 5), verts[8]);
         }
     }
 
