@@ -21,6 +21,7 @@ public sealed class Harness : IDisposable
 {
     static readonly Dictionary<FieldInfo, object> defaults = new Dictionary<FieldInfo, object>();
     readonly StringBuilder screen = new StringBuilder();
+    readonly TextWriter screenWriter;
     readonly TextWriter console = Console.Out;
     readonly List<TcpListener> silent = new List<TcpListener>();
     public readonly string Dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -43,7 +44,8 @@ public sealed class Harness : IDisposable
         Application.persistentDataPath = Path.Combine(Dir, "persistent");
         Application.streamingAssetsPath = Path.Combine(Dir, "streaming");
         Directory.CreateDirectory(Application.streamingAssetsPath);
-        Console.SetOut(TextWriter.Synchronized(new StringWriter(screen)));
+        screenWriter = TextWriter.Synchronized(new StringWriter(screen));
+        Console.SetOut(screenWriter);
 
         Copy(Path.Combine(Path.GetDirectoryName(source), "..", "stubs", "Servers", "data"), DataDir);
         Servers = new StandInServers(DataDir, new[] { 0 });
@@ -68,7 +70,8 @@ public sealed class Harness : IDisposable
     }
 
     public string DataDir { get { return Path.Combine(Dir, "data"); } }
-    public string Screen { get { return screen.ToString(); } }
+    // Background threads log while a test reads: the synchronized writer locks on itself.
+    public string Screen { get { lock (screenWriter) return screen.ToString(); } }
 
     static void Copy(string from, string to)
     {
