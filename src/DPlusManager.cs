@@ -145,11 +145,12 @@ public class DPlusManager : MonoBehaviour
                 string url = "http://" + address + "/" + LogoPage.Instance.WebUrlPostFix + "/files.txt?v=" + AppConfig.SVNVersion;
                 UnityEngine.Debug.Log("url = " + url);
                 WWW www = new WWW(url, null, headers);
-                while (www == null || !www.isDone)
+                Stopwatch waiting = Stopwatch.StartNew();
+                while ((www == null || !www.isDone) && waiting.Elapsed.TotalSeconds < mDPlusWaitingTimeOut)
                 {
                     // 等待请求返回结果
                 }
-                if (www.error != null)
+                if (!www.isDone || www.error != null)
                 {
                     UnityEngine.Debug.Log("CDN Cache error  = " + www.error);
 
@@ -176,13 +177,14 @@ public class DPlusManager : MonoBehaviour
                     string url = AppConfig.HttpPrefix + address + ":" + AppConfig.GatePort + "/FoodGame/ServerInfo";
                     UnityEngine.Debug.Log("url = " + url);
                     WWW www = new WWW(url, form.data, headers);
+                    Stopwatch waiting = Stopwatch.StartNew();
 
-                    while (www == null || !www.isDone)
+                    while ((www == null || !www.isDone) && waiting.Elapsed.TotalSeconds < mDPlusWaitingTimeOut)
                     {
                         // 等待请求返回结果
                     }
 
-                    if (www.error != null)
+                    if (!www.isDone || www.error != null)
                     {
                         UnityEngine.Debug.Log("Gate Cache error  = " + www.error);
 
@@ -397,6 +399,10 @@ public class DPlusManager : MonoBehaviour
 
                 if (domain == AppConfig.GateHost)
                 {
+                    // The probe gets its own time-out window, as each HTTP DNS candidate does.
+                    mDPlusWaitingTime = 0;
+                    isOutOfTime = false;
+
                     Dictionary<string, string> headers = new Dictionary<string, string>();
                     headers.Add("Host", domain);
                     headers.Add("Cache-Control", "no-cache");
@@ -426,8 +432,7 @@ public class DPlusManager : MonoBehaviour
                         //这部分代码会在 www 超时后被执行
                         mAddress[domain] = null;
                     }
-                    
-                    if (testWWW.error != null)
+                    else if (testWWW.error != null)
                     {
                         UnityEngine.Debug.Log("Gate Cache error  = " + testWWW.error);
                         mAddress[domain] = null;
@@ -557,6 +562,9 @@ public class DPlusManager : MonoBehaviour
 
         if (mAddress[domain] == null)
         {
+            // A last local candidate that timed out leaves its flag set; the request gets its own window.
+            mDPlusWaitingTime = 0;
+            isOutOfTime = false;
             UnityEngine.Debug.Log("D+ ----- " + domain + " ---- Start");
             string url = GetRequestHttpUrl(domain);
             WWW www = new WWW(url);
@@ -685,8 +693,7 @@ public class DPlusManager : MonoBehaviour
                 AppConfig.OpenProxy = true;
                 mIsCaching = false;
             }
-
-            if (testwww.error != null)
+            else if (testwww.error != null)
             {
                 UnityEngine.Debug.Log("Domain error = " + testwww.error);
 
@@ -891,11 +898,11 @@ public class DPlusManager : MonoBehaviour
         UnityEngine.Debug.Log("DNS = " + mDNSServer);
 
         // These can be null when the host has no cached address yet, because GetDomainAddress
-        // returns null while its lookup runs.
+        // returns null while its lookup runs; they are sent as empty text, as the sign joins them.
         string gateIP = Instance.GetDomainAddress(AppConfig.GateHost, false);
         string serverIP = Instance.GetDomainAddress(AppConfig.ServerHost, false);
-        form.AddField("gateIP", gateIP);
-        form.AddField("serverIP", serverIP);
+        form.AddField("gateIP", gateIP ?? string.Empty);
+        form.AddField("serverIP", serverIP ?? string.Empty);
         form.AddField("resourceIP", AppConfig.WebUrl);
         UnityEngine.Debug.Log("gateIP = " + gateIP);
         UnityEngine.Debug.Log("serverIP = " + serverIP);
@@ -992,8 +999,16 @@ public class DPlusManager : MonoBehaviour
         
         string ipInfo = www.text;
         UnityEngine.Debug.Log("WWW = " + ipInfo);
-        IP138Data data = IP138Data.CreateFromJSON(ipInfo);
-        if (data.ret != null && data.ret == "ok" 
+        // A failed request gives empty text, which parses to null; text that isn't JSON throws.
+        IP138Data data = null;
+        try
+        {
+            data = IP138Data.CreateFromJSON(ipInfo);
+        }
+        catch (ArgumentException)
+        {
+        }
+        if (data != null && data.ret != null && data.ret == "ok" 
             && data.ip != null && data.data != null)
         {
             mPublicIP  = data.ip;
@@ -1062,10 +1077,19 @@ public class DPlusManager : MonoBehaviour
         mPingCount = 0;
 
         // Ping needs an address, so the domain is resolved through the same cache, polling each
-        // frame until a lookup finishes.
+        // frame until a lookup finishes. Once this domain's own lookup has ended with no address,
+        // asking again would only start another, so the pings are skipped.
+        Boolean asked = !mIsCaching;
         string ip = GetDomainAddress(domain, false);
         while (ip == null)
         {
+            string cached;
+            if (asked && !mIsCaching && (!mAddress.TryGetValue(domain, out cached) || cached == null))
+            {
+                mPingCount = mPingMaxCount;
+                break;
+            }
+            asked |= !mIsCaching;
             ip = GetDomainAddress(domain, false);
             yield return 0;
         }

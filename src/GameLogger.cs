@@ -16,8 +16,8 @@ public class GameLogger : MonoBehaviour {
 	
 	void OnDestroy()
 	{
-		m_streamWriter.Close();
 		Application.logMessageReceivedThreaded -= HandleException;
+		m_streamWriter.Close();
 	}
 		
 	void HandleException (string condition, string stackTrace, LogType type) 
@@ -26,7 +26,7 @@ public class GameLogger : MonoBehaviour {
 		{
 			string log = string.Format("{0}:{1}\n{2}", type, condition, stackTrace);
 			if(EnableStreamWriter)
-				m_streamWriter.WriteLine(log);
+				lock (m_streamWriter) m_streamWriter.WriteLine(log);
 		}
 	}
 	

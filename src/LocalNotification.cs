@@ -13,6 +13,7 @@ public class LocalNotification
             notificationManager.CallStatic("SetNotification", id, delaySecs*1000L, title, message, message,
                                                               (sound?1:0), (vibrate ? 1 : 0), (lights ? 1 : 0), bigIcon, "app_icon", (bgColor.r * 65536 +bgColor.g*256 + bgColor.b), 0,ActivityClassName);
         }
+        notificationManager.Dispose();
         return id;
     }
 
@@ -24,6 +25,7 @@ public class LocalNotification
             notificationManager.CallStatic("SetRepeatingNotification", id, delaySecs * 1000L, title, message, message,
                                                                        timeoutMs, (sound ? 1 : 0), (vibrate ? 1 : 0), (lights ? 1 : 0), bigIcon, "app_icon", (bgColor.r * 65536 + bgColor.g * 256 + bgColor.b), ActivityClassName);
         }
+        notificationManager.Dispose();
         return id;
     }
 
@@ -37,5 +39,6 @@ public class LocalNotification
                 notificationManager.CallStatic("CancelNotification", ids[i]);
             }
         }
+        notificationManager.Dispose();
     }
 }

@@ -166,6 +166,8 @@ public class LogoPage : View
         if( networkAvailable != Util.NetAvailable || isWifi != Util.IsWifi )
         {
             // restart game
+            networkAvailable = Util.NetAvailable;
+            isWifi = Util.IsWifi;
             ThreadManager.AbordThread();
             ShowMessageBox("网络错误(E4)", "确定", RestartGame, true);
         }
@@ -341,7 +343,7 @@ public class LogoPage : View
         _message.text = "正在获取资源服务器信息...";
         if (!DPlusManager.Instance.IsIPAddress(_webUrlPrefix) && !AppConfig.OpenProxy)
         {
-            StartCoroutine(GetWebUrl());
+            StartCoroutine("GetWebUrl");
         }
         else
         {
@@ -392,7 +394,8 @@ public class LogoPage : View
         _message.text = "正在获取资源服务器信息...";
         _isWaitingWebHost = true;
         string result = DPlusManager.Instance.GetDomainAddress(_webUrlPrefix, true);
-        while (result == null)
+        // A lookup that finds no address switches to the proxy, which FinisheWebUrl then uses.
+        while (result == null && !AppConfig.OpenProxy)
         {
             result = DPlusManager.Instance.GetDomainAddress(_webUrlPrefix, true);
             yield return 0;
@@ -546,8 +549,8 @@ public class LogoPage : View
                 int serverMinMinorVersion = int.Parse(minVersion.Split('.')[1]);
                 int serverMaxMajorVersion = int.Parse(maxVersion.Split('.')[0]);
                 int serverMaxMinorVersion = int.Parse(maxVersion.Split('.')[1]);
-                if ((AppConfig.MajorVersion >= serverMinMajorVersion && AppConfig.MinorVersion >= serverMinMinorVersion             // 版本范围内
-                    && AppConfig.MajorVersion <= serverMaxMajorVersion && AppConfig.MinorVersion <= serverMaxMinorVersion)
+                if (((AppConfig.MajorVersion > serverMinMajorVersion || (AppConfig.MajorVersion == serverMinMajorVersion && AppConfig.MinorVersion >= serverMinMinorVersion))             // 版本范围内
+                    && (AppConfig.MajorVersion < serverMaxMajorVersion || (AppConfig.MajorVersion == serverMaxMajorVersion && AppConfig.MinorVersion <= serverMaxMinorVersion)))
                     || version == checkVersion)
                 {
                     AppConfig.IsCheckMode = version == checkVersion;
@@ -749,7 +752,7 @@ public class LogoPage : View
         }
         else if(_isWaitingWebHost)
         {
-            StopCoroutine(GetWebUrl());
+            StopCoroutine("GetWebUrl");
 			DPlusManager.Instance.ClearAllCache();
             ShowMessageBox("资源服务器连接失败(E5)", "重试", ValidateWebUrl, true);
             AppConfig.OpenProxy = true;

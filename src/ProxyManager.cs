@@ -85,6 +85,10 @@ public class ProxyManager
         catch (WebException we)
         {
             ErrorCode = (int)we.Status;
+            if (we.Response != null)
+            {
+                we.Response.Close();
+            }
             Debug.Log("Request Exception:" + we.ToString());
             if (callback != null)
             {
@@ -118,6 +122,7 @@ public class ProxyManager
         int ErrorCode = (int)HttpStatusCode.OK;
         string ErrorText = string.Empty;
         byte[] downloadByte = new byte[0];
+        WebResponse httpResponse = null;
 
         try
         {
@@ -126,7 +131,7 @@ public class ProxyManager
             if (objName != null)
                 httpRequest.Proxy = objName;
 
-            WebResponse httpResponse = (httpRequest.GetResponse() as HttpWebResponse);
+            httpResponse = (httpRequest.GetResponse() as HttpWebResponse);
 
             Stream reqStream = httpResponse.GetResponseStream();
             long contentLength = httpResponse.ContentLength;
@@ -158,6 +163,15 @@ public class ProxyManager
         {
             WebException wex = we as WebException;
             ErrorCode = (wex != null && wex.Response != null) ? (int)(wex.Response as HttpWebResponse).StatusCode : (int)HttpStatusCode.ServiceUnavailable;
+            // Closing a response closes its stream too.
+            if (wex != null && wex.Response != null)
+            {
+                wex.Response.Close();
+            }
+            if (httpResponse != null)
+            {
+                httpResponse.Close();
+            }
             Debug.Log("Download Exception:" + we.ToString());
         }
 

@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -42,8 +43,33 @@ public class DPlusManagerTests
         }
     }
 
+    [Fact]
+    public void ASilentCachedGateIsGivenUpAfterTheTimeOut()
+    {
+        using (Harness h = new Harness())
+        {
+            Environment.SetEnvironmentVariable("http_proxy", null);
+            AppConfig.GatePort = h.SilentPort();
+            PlayerPrefs.SetString(AppConfig.GateHost, "127.0.0.1");
+            DPlusManager dplus = Start();
+            // The probe would otherwise wait out the connection's own time-out of a minute.
+            Task<string> probe = Task.Run(() => dplus.GetDomainAddress(AppConfig.GateHost));
+            Assert.True(probe.Wait(TimeSpan.FromSeconds(30)), h.Screen);
+            Assert.Null(probe.Result);
+            Assert.Equal(string.Empty, PlayerPrefs.GetString(AppConfig.GateHost));
+        }
+    }
+
     /// <summary>A request to a loopback port that answers with these raw bytes, or to a closed port.</summary>
     static WWW Fetch(string rawResponse)
+    {
+        WWW www = new WWW("http://127.0.0.1:" + Serve(rawResponse) + "/");
+        while (!www.isDone) Thread.Sleep(5);
+        return www;
+    }
+
+    /// <summary>A loopback port that answers its first connection with these raw bytes, or a closed one.</summary>
+    static int Serve(string rawResponse)
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -65,9 +91,7 @@ public class DPlusManagerTests
                 listener.Stop();
             }) { IsBackground = true }.Start();
         }
-        WWW www = new WWW("http://127.0.0.1:" + port + "/");
-        while (!www.isDone) Thread.Sleep(5);
-        return www;
+        return port;
     }
 
     [Fact]
@@ -106,6 +130,31 @@ public class DPlusManagerTests
             Assert.True(DPlusManager.GetTimeStamp() - long.Parse(PlayerPrefs.GetString("NetLog")) < 3600);
             dplus.CheckNetworkInfo();
             Assert.Contains("Net Log Cool Down not ready", h.Screen);
+        }
+    }
+
+    [Fact]
+    public void NetworkReportGoesOnWhenThePublicIPIsNotJson()
+    {
+        using (Harness h = new Harness())
+        {
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Serve("HTTP/1.1 200 OK\r\nContent-Length: 8\r\n\r\nnot json"));
+            Start().CheckNetworkInfo();
+            Assert.True(h.WaitFor("ip = unknown"), h.Screen);
+        }
+    }
+
+    [Fact]
+    public void NetworkReportIsSentWhenAPingedHostHasNoAddress()
+    {
+        using (Harness h = new Harness())
+        {
+            h.Load("GameScene");
+            Assert.True(h.WaitFor("是否开始下载"), h.Screen);
+            File.WriteAllText(Path.Combine(h.DataDir, "hosts.txt"), "cdn.game.example 127.0.0.1\n");
+            DPlusManager.Instance.CheckNetworkInfo();
+            Assert.True(h.WaitFor("WWW ---- ok", 60), h.Screen);
+            Assert.Contains("ping1= ping2=", File.ReadAllText(Path.Combine(h.DataDir, "netlog.txt")));
         }
     }
 }

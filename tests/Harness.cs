@@ -148,6 +148,7 @@ public sealed class Harness : IDisposable
         CloseSilent();
         Console.SetOut(console);
         Environment.SetEnvironmentVariable("http_proxy", null);
+        Environment.SetEnvironmentVariable("no_proxy", null);
         WebRequest.DefaultWebProxy = null;
         try { Directory.Delete(Dir, true); } catch (IOException) { }
     }

@@ -55,6 +55,14 @@ public class LogoPageTests
             Assert.True(Player.Click("LogoPage/Panel/MessageBox/BTN_Confirm"));
             Assert.Contains("[OpenURL] http://127.0.0.1/package/game.apk", h.Screen);
         }
+        // In range across major versions: 2.0 lies between 1.5 and 2.3.
+        using (Harness h = new Harness())
+        {
+            AppConfig.MajorVersion = 2;
+            EditServerInfo(h, "1.0:1.0:0.9", "1.5:2.3:0.9");
+            h.Load("GameScene");
+            Assert.True(h.RunUntil(() => ManagerOn() != null), h.Screen);
+        }
         // Optional update: the query; confirm opens the link, cancel goes on.
         using (Harness h = OptionalUpdate())
         {
@@ -114,6 +122,68 @@ public class LogoPageTests
             // The retry goes through the proxy, which the failure switched on.
             Assert.True(Player.Click("LogoPage/Panel/MessageBox/BTN_Confirm"));
             Assert.True(h.RunUntil(() => ManagerOn() != null), h.Screen);
+        }
+    }
+
+    [Fact]
+    public void SystemResolverGateIsProbedInItsOwnTimeOut()
+    {
+        // HTTP DNS knows no address; the system resolver's gate is silent, so it is not kept.
+        using (Harness h = new Harness())
+        {
+            System.Environment.SetEnvironmentVariable("http_proxy", null);
+            AppConfig.GateHost = "localhost";
+            AppConfig.GatePort = h.SilentPort();
+            h.Load("GameScene");
+            Assert.True(h.WaitFor("TXT_Message: 中心服务器连接失败(E1)"), h.Screen);
+            Assert.Equal(string.Empty, PlayerPrefs.GetString("localhost"));
+        }
+        // HTTP DNS times out; the system resolver's gate still gets its own time to answer.
+        using (Harness h = new Harness())
+        {
+            System.Environment.SetEnvironmentVariable("http_proxy", null);
+            AppConfig.GateHost = "localhost";
+            AppConfig.DPlusServer = "127.0.0.1:" + h.SilentPort();
+            Time.timeScale = 10f;
+            h.Load("GameScene");
+            Assert.True(h.WaitFor("Local ----- localhost ---- 127.0.0.1"), h.Screen);
+        }
+    }
+
+    [Fact]
+    public void UnreachableResourceHostGoesThroughTheProxy()
+    {
+        using (Harness h = new Harness())
+        {
+            // Known to no resolver, and silent by name through the proxy.
+            File.WriteAllText(Path.Combine(h.DataDir, "hosts.txt"), "gate.game.example 127.0.0.1\n");
+            System.Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + h.SilentPort());
+            System.Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1");
+            h.Load("GameScene");
+            Assert.True(h.RunUntil(() => ManagerOn() != null), h.Screen);
+            Assert.True(AppConfig.OpenProxy);
+            Assert.Equal("http://cdn.game.example/res", AppConfig.WebUrl);
+            Assert.Equal(string.Empty, PlayerPrefs.GetString("cdn.game.example"));
+        }
+    }
+
+    [Fact]
+    public void ResourceLookupGoesOnToHttpDnsAfterATimedOutCandidate()
+    {
+        using (Harness h = new Harness())
+        {
+            h.Load("GameScene");
+            Assert.True(h.WaitFor("是否开始下载"), h.Screen);
+            // The system resolver's candidate is silent through the proxy; HTTP DNS is reached directly.
+            File.AppendAllText(Path.Combine(h.DataDir, "hosts.txt"), "localhost 127.0.0.1\n");
+            AppConfig.DPlusServer = "localhost:" + h.Port;
+            System.Environment.SetEnvironmentVariable("no_proxy", "localhost");
+            System.Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + h.SilentPort());
+            Assert.Null(DPlusManager.Instance.GetDomainAddress("localhost", true));
+            Assert.True(h.WaitFor("Local Analyse ----- localhost ---- Fail"), h.Screen);
+            System.Environment.SetEnvironmentVariable("http_proxy", AppConfig.ProxyAddress);
+            Assert.True(h.WaitFor("localhost ---- 127.0.0.1"), h.Screen);
+            Assert.Contains("D+ ----- localhost ---- 127.0.0.1", h.Screen);
         }
     }
 

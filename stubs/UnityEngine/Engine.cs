@@ -110,7 +110,12 @@ namespace UnityEngine
             }
         }
 
-        public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, fieldsOnly); }
+        /// <summary>Null for empty text; text that isn't JSON throws ArgumentException, as Unity's does.</summary>
+        public static T FromJson<T>(string json)
+        {
+            try { return JsonConvert.DeserializeObject<T>(json, fieldsOnly); }
+            catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message); }
+        }
 
         /// <summary>Public fields only, so a string or a number gives "{}".</summary>
         public static string ToJson(object obj)
@@ -181,7 +186,7 @@ namespace UnityEngine
     }
 
     /// <summary>The Android side is the device: every call is printed and kept, and none answers.</summary>
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         public static readonly List<string> calls = new List<string>();
         protected readonly string className;
@@ -196,6 +201,9 @@ namespace UnityEngine
         }
 
         public void Call(string methodName, params object[] args) { Record(methodName, args); }
+
+        /// <summary>A device would release its reference to the Java object; this one holds none.</summary>
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -220,6 +220,7 @@ namespace UnityEngine
         internal Coroutine waitingFor;
         internal int resumeFrame;
         internal bool done;
+        internal bool failed;
     }
 
     public sealed class WaitForEndOfFrame

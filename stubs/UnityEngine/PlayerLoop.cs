@@ -66,7 +66,8 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToArray())
             {
                 if (c.done || c.resumeFrame > frameCount) continue;
-                if (c.waitingFor != null && !c.waitingFor.done) continue;
+                // As in Unity, a coroutine that waits on one that threw never resumes.
+                if (c.waitingFor != null && (!c.waitingFor.done || c.waitingFor.failed)) continue;
                 c.waitingFor = null;
                 Step(c);
             }
@@ -157,6 +158,7 @@ namespace UnityEngine
             catch (Exception e)
             {
                 c.done = true;
+                c.failed = true;
                 Debug.LogException(e);
                 return;
             }

@@ -113,7 +113,7 @@ namespace UnityEngine
         public void AddField(string fieldName, string value)
         {
             if (fields.Length > 0) fields.Append('&');
-            fields.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? string.Empty));
+            fields.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value));
         }
 
         public byte[] data { get { return Encoding.UTF8.GetBytes(fields.ToString()); } }
