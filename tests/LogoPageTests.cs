@@ -144,7 +144,7 @@ public class LogoPageTests
             System.Environment.SetEnvironmentVariable("http_proxy", null);
             AppConfig.GateHost = "localhost";
             AppConfig.DPlusServer = "127.0.0.1:" + h.SilentPort();
-            Time.timeScale = 10f;
+            Time.timeScale = 3f;
             h.Load("GameScene");
             Assert.True(h.WaitFor("Local ----- localhost ---- 127.0.0.1"), h.Screen);
         }
