@@ -21,8 +21,8 @@ public class ProxyManager
             return mInstance;
         }
     }
-    public delegate void Asyncdelegate(WebProxy objName,string url,string para,OnResponseDelegate callback);
-    public delegate void AsyncDownloaddelegate(WebProxy objName, string url, OnDownloadDelegate callback);
+    public delegate void Asyncdelegate(WebProxy proxy,string url,string para,OnResponseDelegate callback);
+    public delegate void AsyncDownloaddelegate(WebProxy proxy, string url, OnDownloadDelegate callback);
 
     void CallbackMethod(IAsyncResult ar)
     {
@@ -44,15 +44,14 @@ public class ProxyManager
 
     public virtual void DoRequest(string url, string para, OnResponseDelegate callback)
     {
-        WebProxy objName = new WebProxy(AppConfig.ProxyAddress);
+        WebProxy proxy = new WebProxy(AppConfig.ProxyAddress);
         Asyncdelegate dlgt = new Asyncdelegate(Commit);
-        IAsyncResult ar = dlgt.BeginInvoke(objName, url, para, callback, new AsyncCallback(CallbackMethod), dlgt);
+        dlgt.BeginInvoke(proxy, url, para, callback, new AsyncCallback(CallbackMethod), dlgt);
     }
 
-    public virtual void Commit(WebProxy objName = null,string url = "",string para = "", OnResponseDelegate callback = null)
+    public virtual void Commit(WebProxy proxy = null,string url = "",string para = "", OnResponseDelegate callback = null)
     {
         int ErrorCode = (int)HttpStatusCode.OK;
-        string ErrorText = string.Empty;
         string responseText = string.Empty;
 
         try
@@ -62,24 +61,23 @@ public class ProxyManager
             httpRequest.Timeout = 30000;
             httpRequest.ContentType = "application/x-www-form-urlencoded";
             httpRequest.ServicePoint.Expect100Continue = false;
-            if(objName != null)
-            httpRequest.Proxy = objName;
+            if(proxy != null)
+            httpRequest.Proxy = proxy;
             
             byte[] bs = Encoding.UTF8.GetBytes("&m=" + para);
             httpRequest.ContentLength = bs.Length;
-            Stream reqStream = httpRequest.GetRequestStream();
-            reqStream.Write(bs, 0, bs.Length);
-            reqStream.Close();
+            Stream stream = httpRequest.GetRequestStream();
+            stream.Write(bs, 0, bs.Length);
+            stream.Close();
 
             WebResponse httpResponse = httpRequest.GetResponse();
-            reqStream = httpResponse.GetResponseStream();
-            StreamReader sr = new StreamReader(reqStream);
-            string text = sr.ReadToEnd();
-            responseText = text;
+            stream = httpResponse.GetResponseStream();
+            StreamReader sr = new StreamReader(stream);
+            responseText = sr.ReadToEnd();
             ErrorCode = (int)(httpResponse as HttpWebResponse).StatusCode;
 
             sr.Close();
-            reqStream.Close();
+            stream.Close();
             httpResponse.Close();
         }
         catch (WebException we)
@@ -112,15 +110,14 @@ public class ProxyManager
 
     public virtual void DoDownload(string url, OnDownloadDelegate callback)
     {
-        WebProxy objName = new WebProxy(AppConfig.ProxyAddress);
+        WebProxy proxy = new WebProxy(AppConfig.ProxyAddress);
         AsyncDownloaddelegate dlgt = new AsyncDownloaddelegate(Download);
-        IAsyncResult ar = dlgt.BeginInvoke(objName, url, callback, new AsyncCallback(CallbackMethod), dlgt);
+        dlgt.BeginInvoke(proxy, url, callback, new AsyncCallback(CallbackMethod), dlgt);
     }
 
-    public virtual void Download(WebProxy objName = null, string url = "", OnDownloadDelegate callback = null)
+    public virtual void Download(WebProxy proxy = null, string url = "", OnDownloadDelegate callback = null)
     {
         int ErrorCode = (int)HttpStatusCode.OK;
-        string ErrorText = string.Empty;
         byte[] downloadByte = new byte[0];
         WebResponse httpResponse = null;
 
@@ -128,12 +125,12 @@ public class ProxyManager
         {
             HttpWebRequest httpRequest = (HttpWebRequest)HttpWebRequest.Create(url);
             httpRequest.Method = "GET";
-            if (objName != null)
-                httpRequest.Proxy = objName;
+            if (proxy != null)
+                httpRequest.Proxy = proxy;
 
             httpResponse = (httpRequest.GetResponse() as HttpWebResponse);
 
-            Stream reqStream = httpResponse.GetResponseStream();
+            Stream responseStream = httpResponse.GetResponseStream();
             long contentLength = httpResponse.ContentLength;
             Debug.Log("length = " + contentLength);
             MemoryStream received = new MemoryStream();
@@ -147,7 +144,7 @@ public class ProxyManager
                 {
                     needsize = (int)(contentLength - readSize);
                 }
-                length = needsize > 0 ? reqStream.Read(tmpArray, 0, needsize) : 0;
+                length = needsize > 0 ? responseStream.Read(tmpArray, 0, needsize) : 0;
                 received.Write(tmpArray, 0, length);
                 readSize += length;
             } while (length > 0);
@@ -156,7 +153,7 @@ public class ProxyManager
             Debug.Log("readSize = " + readSize);
             ErrorCode = (int)(httpResponse as HttpWebResponse).StatusCode;
 
-            reqStream.Close();
+            responseStream.Close();
             httpResponse.Close();
         }
         catch (Exception we)
