@@ -69,8 +69,6 @@ namespace PriveTec{
 
         public static String EncryptLuaString(String srcStr)
         {
-            String encryptStr = String.Empty;
-
             byte[] key = Encoding.UTF8.GetBytes(KeyValue_Lua);
 
             RijndaelManaged rDel = new RijndaelManaged();
@@ -80,12 +78,10 @@ namespace PriveTec{
             rDel.IV = Encoding.UTF8.GetBytes("1234567890123456");
 
             ICryptoTransform cTransform = rDel.CreateEncryptor();
-            byte[] cipheredData = Encoding.UTF8.GetBytes(srcStr);
-            byte[] encryptedData = cTransform.TransformFinalBlock(cipheredData, 0, cipheredData.Length);
+            byte[] plainData = Encoding.UTF8.GetBytes(srcStr);
+            byte[] encryptedData = cTransform.TransformFinalBlock(plainData, 0, plainData.Length);
 
-            encryptStr = Convert.ToBase64String(encryptedData, 0, encryptedData.Length);
-
-            return encryptStr;
+            return Convert.ToBase64String(encryptedData, 0, encryptedData.Length);
         }
 
         public static String DecryptLuaString(String encryptStr)
@@ -102,8 +98,7 @@ namespace PriveTec{
             byte[] encryptedData = Convert.FromBase64String(encryptStr);
             byte[] plainData = cTransform.TransformFinalBlock(encryptedData, 0, encryptedData.Length);
 
-            String plainStr = Encoding.UTF8.GetString(plainData);
-            return plainStr;
+            return Encoding.UTF8.GetString(plainData);
         }
 
         public static byte[] DecryptLuaBuffer(byte[] encryptBuffer)
@@ -127,8 +122,6 @@ namespace PriveTec{
 
         public static String EncryptLuaProto(String srcStr)
         {
-            String encryptStr = String.Empty;
-
             byte[] key = Encoding.UTF8.GetBytes(KeyValue_Proto);
 
             RijndaelManaged rDel = new RijndaelManaged();
@@ -138,12 +131,10 @@ namespace PriveTec{
             rDel.IV = Encoding.UTF8.GetBytes("1234567890123456");
 
             ICryptoTransform cTransform = rDel.CreateEncryptor();
-            byte[] cipheredData = Encoding.UTF8.GetBytes(srcStr);
-            byte[] encryptedData = cTransform.TransformFinalBlock(cipheredData, 0, cipheredData.Length);
+            byte[] plainData = Encoding.UTF8.GetBytes(srcStr);
+            byte[] encryptedData = cTransform.TransformFinalBlock(plainData, 0, plainData.Length);
 
-            encryptStr = Convert.ToBase64String(encryptedData, 0, encryptedData.Length);
-
-            return encryptStr;
+            return Convert.ToBase64String(encryptedData, 0, encryptedData.Length);
         }
 
         public static String DecryptLuaProto(String encryptStr)
@@ -160,8 +151,7 @@ namespace PriveTec{
             byte[] encryptedData = Convert.FromBase64String(encryptStr);
             byte[] plainData = cTransform.TransformFinalBlock(encryptedData, 0, encryptedData.Length);
 
-            String plainStr = Encoding.UTF8.GetString(plainData);
-            return plainStr;
+            return Encoding.UTF8.GetString(plainData);
         }
 
         public static String EncryptDNS(String str,String key)
@@ -176,8 +166,8 @@ namespace PriveTec{
             
             ICryptoTransform cTransform = DES.CreateEncryptor();
 
-            byte[] cipheredData = Encoding.UTF8.GetBytes(str);
-            byte[] encryptedData = cTransform.TransformFinalBlock(cipheredData, 0, cipheredData.Length);
+            byte[] plainData = Encoding.UTF8.GetBytes(str);
+            byte[] encryptedData = cTransform.TransformFinalBlock(plainData, 0, plainData.Length);
 
             for (int i = 0; i < encryptedData.Length; i++)
             {
@@ -211,9 +201,9 @@ namespace PriveTec{
             ICryptoTransform cTransform = DES.CreateDecryptor();
 
             byte[] cipheredData = HexStringToBytes(data);
-            byte[] encryptedData = cTransform.TransformFinalBlock(cipheredData, 0, cipheredData.Length);
+            byte[] plainData = cTransform.TransformFinalBlock(cipheredData, 0, cipheredData.Length);
 
-            return Encoding.UTF8.GetString(encryptedData);
+            return Encoding.UTF8.GetString(plainData);
         }
 
         public static String EncryptForProxyAPI()
@@ -232,8 +222,8 @@ namespace PriveTec{
 
             ICryptoTransform cTransform = aes.CreateEncryptor();
 
-            byte[] cipheredData = Encoding.UTF8.GetBytes(token);
-            byte[] encryptedData = cTransform.TransformFinalBlock(cipheredData, 0, cipheredData.Length);
+            byte[] plainData = Encoding.UTF8.GetBytes(token);
+            byte[] encryptedData = cTransform.TransformFinalBlock(plainData, 0, plainData.Length);
 
             for (int i = 0; i < encryptedData.Length; i++)
             {
