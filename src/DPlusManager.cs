@@ -726,13 +726,11 @@ public class DPlusManager : MonoBehaviour
         {
             //生成 requestHttpUrl
             string dn = DataDecode.EncryptDNS(host, DPLUS_KEY);
-            string requestHttpUrl = "http://" + AppConfig.DPlusServer + "/d?dn=" + dn + "&id=" + DPLUS_ID;
-            return requestHttpUrl;
+            return "http://" + AppConfig.DPlusServer + "/d?dn=" + dn + "&id=" + DPLUS_ID;
         }
         else
         {
-            string requestHttpUrl = "http://" + AppConfig.DPlusServer + "/d?dn=" + host;
-            return requestHttpUrl;
+            return "http://" + AppConfig.DPlusServer + "/d?dn=" + host;
         }
     }
 
@@ -741,8 +739,7 @@ public class DPlusManager : MonoBehaviour
         if (DPLUS_ENABLE_ENCRYPT)
         {
             //解密 requestResult
-            string requestResult = DataDecode.DecryptDNS(text, DPLUS_KEY);
-            return requestResult;
+            return DataDecode.DecryptDNS(text, DPLUS_KEY);
         }
         else
         {
@@ -762,8 +759,7 @@ public class DPlusManager : MonoBehaviour
         }
 
         IPAddress address;
-        Boolean result = IPAddress.TryParse(ip, out address);
-        return result;
+        return IPAddress.TryParse(ip, out address);
     }
 
     /// <summary>
@@ -830,7 +826,7 @@ public class DPlusManager : MonoBehaviour
             return -3;
         }
 
-        int code = -5;
+        int code;
         if (!int.TryParse(sStatus_splits[1], out code))
         {
             DPlusManager.Instance.CheckNetworkInfo();
@@ -1151,9 +1147,6 @@ public class DPlusManager : MonoBehaviour
         {  
             IPInterfaceProperties properties = adapter.GetIPProperties();  
         
-            foreach (IPAddress dns in properties.DnsAddresses)  
-            {
-            }
             return properties.DnsAddresses;
         }  
         

@@ -11,7 +11,7 @@ public class GameLogger : MonoBehaviour {
 	void Start () {
         Application.logMessageReceivedThreaded += HandleException;
     	m_streamWriter = new StreamWriter(Path.Combine(Application.persistentDataPath, "FoodGame.log"));
-    	m_streamWriter.AutoFlush = (true);
+    	m_streamWriter.AutoFlush = true;
 	}
 	
 	void OnDestroy()

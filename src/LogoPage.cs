@@ -232,7 +232,7 @@ public class LogoPage : View
                 {
                     int cur = int.Parse( s[0] );
                     int tar = int.Parse( s[1] );
-                    _progressBar.fillAmount = (float)cur / (float)tar;
+                    _progressBar.fillAmount = (float)cur / tar;
                     if( cur >= tar )
                     {
                         _message.text = "解压完成";
@@ -297,7 +297,6 @@ public class LogoPage : View
     {
         if( _error != null )
         {
-            string name = _error.Name;
             object body = _error.Body;
             if( !_progressRoot.activeSelf )
             {
@@ -494,9 +493,7 @@ public class LogoPage : View
         else
         {
             Debug.Log("Use Proxy");
-            ProxyManager.OnResponseDelegate dele;
-            dele = new ProxyManager.OnResponseDelegate(OnProxyConnectDone);
-            ProxyManager.Instance.DoRequest(url, jsonStr, dele);
+            ProxyManager.Instance.DoRequest(url, jsonStr, OnProxyConnectDone);
         }  
            
         float proxyWaitingTime = 0;
@@ -520,10 +517,7 @@ public class LogoPage : View
             Debug.Log("Error = " + mResponseError);
             yield break;
         }
-        string response = string.Empty;
-                
-        response = mResponseText;
-        response = DataDecode.DecryptLuaProto(response);
+        string response = DataDecode.DecryptLuaProto(mResponseText);
         Debug.Log("response = " + response);
 
          GateInfo gate = GateInfo.CreateFromJSON( response );
