@@ -21,9 +21,9 @@ namespace Unity.IO.Compression
                 count = Math.Min(input.Count, output.FreeBytes - PaddingSize - output.BitsInBuffer);
 
                 // Caps count at 65531 so it fits the 16-bit LEN field.
-                if (count > MaxUncompressedBlockSize - 5)
+                if (count > MaxUncompressedBlockSize - PaddingSize)
                 {
-                    count = MaxUncompressedBlockSize - 5;
+                    count = MaxUncompressedBlockSize - PaddingSize;
                 }
             }
 
