@@ -21,7 +21,7 @@ public class InverseSlicedSprite : UISprite
 				colF.g = Mathf.GammaToLinearSpace(colF.g);
 				colF.b = Mathf.GammaToLinearSpace(colF.b);
 			}
-			return (Color32)colF;
+			return colF;
 		}
 	}
 	
