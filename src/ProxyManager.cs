@@ -159,10 +159,11 @@ public class ProxyManager
         catch (Exception we)
         {
             WebException wex = we as WebException;
-            ErrorCode = (wex != null && wex.Response != null) ? (int)(wex.Response as HttpWebResponse).StatusCode : (int)HttpStatusCode.ServiceUnavailable;
+            ErrorCode = (int)HttpStatusCode.ServiceUnavailable;
             // Closing a response closes its stream too.
             if (wex != null && wex.Response != null)
             {
+                ErrorCode = (int)(wex.Response as HttpWebResponse).StatusCode;
                 wex.Response.Close();
             }
             if (httpResponse != null)
